@@ -1,0 +1,52 @@
+// Helpers shared by the tests: a fresh copy of the start's scene, the frame loop, and bodies laid out
+// from the scene's own prefabs.
+using System;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+// The game keeps its counts in statics, as Unity scripts do, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+static class Scene
+{
+    /// <summary>
+    /// Unloads the last scene, sets the statics a new run of the game starts with, and builds the
+    /// start's scene. Without spawning, the star system's nebula cap is zero, which also keeps its
+    /// black holes away.
+    /// </summary>
+    public static StarSystem Load(bool vr = false, bool spawn = false, int seed = 1)
+    {
+        Engine.Clear();
+        Input.values.Clear();
+        UnityEngine.Random.InitState(seed);
+        Score.score = 0;
+        StarSystem.maxNebulae = spawn ? 20 : 0;
+        StarSystem.maxBlackHoles = StarSystem.totalBlackHoles = 0;
+        var system = Game.Build(vr);
+        Run(0.02f);
+        return system;
+    }
+
+    public static void Run(float seconds, Action everyFrame = null)
+    {
+        for (int frame = 0; frame < Math.Round(seconds / 0.02f); frame++)
+        {
+            everyFrame?.Invoke();
+            Engine.Step(0.02f);
+        }
+    }
+
+    /// <summary>A still copy of a prefab at a position, with the given mass and scale.</summary>
+    public static Absorbable Body(GameObject prefab, Vector3 position, float mass, float scale = 0.1f)
+    {
+        var body = Object.Instantiate(prefab, position, Quaternion.identity);
+        body.GetComponent<OrbitalBody>().setMass(mass);
+        body.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        body.transform.localScale = Vector3.one * scale;
+        body.GetComponent<SpringyScale>().targetScale = scale;
+        return body.GetComponent<Absorbable>();
+    }
+
+    public static int Count<T>() where T : Object => Object.FindObjectsOfType<T>().Length;
+}
