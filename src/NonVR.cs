@@ -48,7 +48,7 @@ public class NonVR : MonoBehaviour
         }
 
         // MoveTowards from zero caps the step length at speed.
-        targetPos += Vector3.MoveTowards(Vector3.zero, move, speed) * Time.deltaTime;
+        targetPos += Vector3.MoveTowards(Vector3.zero, move * speed, speed) * Time.deltaTime;
 
         // Keeps the target height between -6 and 8.
         if(targetPos.y > 8)

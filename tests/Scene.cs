@@ -11,18 +11,22 @@ using Object = UnityEngine.Object;
 static class Scene
 {
     /// <summary>
-    /// Unloads the last scene, sets the statics a new run of the game starts with, and builds the
-    /// start's scene. Without spawning, the star system's nebula cap is zero, which also keeps its
-    /// black holes away.
+    /// Unloads the last scene and sets the statics that a new run of the game starts with. Without
+    /// spawning, the star system's nebula cap is zero, which also keeps its black holes away.
     /// </summary>
-    public static StarSystem Load(bool vr = false, bool spawn = false, int seed = 1)
+    public static void Reset(bool spawn = false)
     {
         Engine.Clear();
         Input.values.Clear();
-        UnityEngine.Random.InitState(seed);
-        Score.score = 0;
+        UnityEngine.Random.InitState(1);
         StarSystem.maxNebulae = spawn ? 20 : 0;
         StarSystem.maxBlackHoles = StarSystem.totalBlackHoles = 0;
+    }
+
+    /// <summary>Builds the start's scene and runs its first frame.</summary>
+    public static StarSystem Load(bool vr = false, bool spawn = false)
+    {
+        Reset(spawn);
         var system = Game.Build(vr);
         Run(0.02f);
         return system;
@@ -47,6 +51,9 @@ static class Scene
         body.GetComponent<SpringyScale>().targetScale = scale;
         return body.GetComponent<Absorbable>();
     }
+
+    public static void Near(Vector3 expected, Vector3 actual) =>
+        Assert.True(Vector3.Distance(expected, actual) < 0.01f, $"expected {expected}, got {actual}");
 
     public static int Count<T>() where T : Object => Object.FindObjectsOfType<T>().Length;
 }
