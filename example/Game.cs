@@ -41,7 +41,7 @@ public static class Game
         }
     }
 
-    static int Count<T>() where T : Object => Object.FindObjectsOfType<T>().Length;
+    public static int Count<T>() where T : Object => Object.FindObjectsOfType<T>().Length;
 
     /// <summary>Lays out the scene: prefabs, the star system under a springy root, both rigs and the score.</summary>
     public static StarSystem Build(bool vr)

@@ -111,7 +111,7 @@ public class BodyTests
 
         Scene.Run(0.04f);
 
-        Assert.Equal(3, Scene.Count<Absorbable>());
+        Assert.Equal(3, Game.Count<Absorbable>());
         Assert.Equal(8000 + 75000, Score.score);
         Assert.True(touched.GetComponent<AudioSource>().isPlaying);
     }
@@ -134,7 +134,7 @@ public class BodyTests
         Scene.Body(system.nebulaPrefab, Away, 1.1f).GetComponent<Nebula>().fuel = 0.2f;
         Scene.Run(0.04f);
         Assert.True(nebula.birthBurst.isPlaying);
-        Assert.Equal(0, Scene.Count<ProtoStar>());
+        Assert.Equal(0, Game.Count<ProtoStar>());
 
         Scene.Run(2.2f);
         var proto = Assert.Single(Object.FindObjectsOfType<ProtoStar>());
@@ -163,7 +163,7 @@ public class BodyTests
         Scene.Run(0.7f);
         Assert.False(proto.accDisk.gameObject.activeSelf || proto.debDisk.gameObject.activeSelf);
         Assert.True(mesh.enabled);
-        Assert.Equal(1, Scene.Count<Star>());
+        Assert.Equal(1, Game.Count<Star>());
 
         Scene.Run(2.5f);
         var star = Assert.Single(Object.FindObjectsOfType<Star>());
@@ -183,7 +183,7 @@ public class BodyTests
 
         Scene.Run(0.04f);
 
-        Assert.Equal(1, Scene.Count<Absorbable>());
+        Assert.Equal(1, Game.Count<Absorbable>());
         Assert.Equal(0.25f, star.fuel, 3);
     }
 

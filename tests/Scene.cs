@@ -54,6 +54,4 @@ static class Scene
 
     public static void Near(Vector3 expected, Vector3 actual) =>
         Assert.True(Vector3.Distance(expected, actual) < 0.01f, $"expected {expected}, got {actual}");
-
-    public static int Count<T>() where T : Object => Object.FindObjectsOfType<T>().Length;
 }

@@ -31,7 +31,7 @@ public class SystemTests
         });
 
         Assert.Equal(20, StarSystem.totalNebulae);
-        Assert.Equal(20, Scene.Count<Nebula>());
+        Assert.Equal(20, Game.Count<Nebula>());
         Assert.Equal(seen.Count, seen.Select(n => n.fuel).Distinct().Count());
     }
 
@@ -58,7 +58,7 @@ public class SystemTests
         Assert.Equal(60, system.systemSize);
         Assert.Equal(3, StarSystem.maxBlackHoles);
         Assert.Equal(3, root.targetScale);
-        Assert.Equal(3, Scene.Count<Singularity>());
+        Assert.Equal(3, Game.Count<Singularity>());
 
         // Spawned nebulae grow with the system: at size 60 by 2.5 in mass and 1.5 in scale.
         Object.DestroyImmediate(heavy.gameObject);
@@ -76,7 +76,7 @@ public class SystemTests
         var hole = Scene.Body(system.blackholePrefab, system.transform.position, 1, 2);
         StarSystem.maxComets = 3;
         Scene.Run(0.1f);
-        Assert.Equal(0, Scene.Count<Comet>());
+        Assert.Equal(0, Game.Count<Comet>());
 
         Object.DestroyImmediate(hole.gameObject);
         var seen = new HashSet<Comet>();
@@ -96,6 +96,6 @@ public class SystemTests
         Object.Destroy(seen.First().gameObject);
         Scene.Run(0.02f);
         Assert.Equal(2, StarSystem.totalComets);
-        Assert.Equal(2, Scene.Count<Comet>());
+        Assert.Equal(2, Game.Count<Comet>());
     }
 }
