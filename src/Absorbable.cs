@@ -18,6 +18,7 @@ public class Absorbable : MonoBehaviour
 
     public float massMultiplier = 1;
     [NonSerialized] public bool touchedByPlayer;
+    [NonSerialized] public bool engulfed;
 
     public bool preventAbsorb = false;
     // Start is called before the first frame update
@@ -32,7 +33,7 @@ public class Absorbable : MonoBehaviour
     void OnTriggerStay(Collider other)
     {
         Absorbable neb = other.GetComponent<Absorbable>();
-        if (neb != null)
+        if (neb != null && !engulfed && !neb.engulfed)
         {
             // Only the strictly larger body acts, so each pair is handled from one side, and two
             // equal bodies never merge.
@@ -62,6 +63,7 @@ public class Absorbable : MonoBehaviour
     /// </summary>
     void engulf(Absorbable neb)
     {
+        neb.engulfed = true;
         foreach (IEngulf e in GetComponents<IEngulf>())
         {
             e.OnEngulf(neb);

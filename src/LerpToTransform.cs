@@ -11,7 +11,7 @@ public class LerpToTransform : MonoBehaviour
     void Update()
     {
         // Once taken, the switch to the alternate target is permanent.
-        if (!lerpTrans.gameObject.activeInHierarchy && alternateTrans.gameObject.activeInHierarchy)
+        if (lerpTrans != null && !lerpTrans.gameObject.activeInHierarchy && alternateTrans.gameObject.activeInHierarchy)
         {
             lerpTrans = alternateTrans;
         }

@@ -40,6 +40,8 @@ public class StarSystem : MonoBehaviour
 		maxComets = 0;
 		totalNebulae = 0;
 		totalComets = 0;
+		maxBlackHoles = 0;
+		totalBlackHoles = 0;
 		GravityWell.maxMass = 0f;
 		GravityWell.heaviest = null;
 	}

@@ -74,6 +74,15 @@ public class BodyTests
         // Volumes added: radii 1 and 0.5 give 1.04, over the collider's radius of 5.
         Assert.Equal(Mathf.Pow(1.125f, 1f / 3f) / 5, large.GetComponent<SpringyScale>().targetScale, 3);
         Assert.Equal(0.3f / 0.8f, large.rb.velocity.x, 2);
+
+        // A swallowed body goes to one body only, though two reach it, and swallows nothing more.
+        var left = Scene.Body(system.nebulaPrefab, Away + new Vector3(28.6f, 0, 0), 0.5f, 0.2f);
+        Scene.Body(system.nebulaPrefab, Away + new Vector3(30, 0, 0), 0.3f);
+        var right = Scene.Body(system.nebulaPrefab, Away + new Vector3(31.4f, 0, 0), 0.5f, 0.2f);
+        var dust = Scene.Body(system.nebulaPrefab, Away + new Vector3(30, 0.5f, 0), 0.1f, 0.01f);
+        Scene.Run(0.02f);
+        Assert.Equal(1.3f, left.rb.mass + right.rb.mass, 3);
+        Assert.True(dust);
     }
 
     [Fact]

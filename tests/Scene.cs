@@ -20,7 +20,6 @@ static class Scene
         Input.values.Clear();
         UnityEngine.Random.InitState(1);
         StarSystem.maxNebulae = spawn ? 20 : 0;
-        StarSystem.maxBlackHoles = StarSystem.totalBlackHoles = 0;
     }
 
     /// <summary>Builds the start's scene and runs its first frame.</summary>

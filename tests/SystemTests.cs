@@ -67,6 +67,12 @@ public class SystemTests
         Assert.Equal(2.7f, nebula.GetComponent<Rigidbody>().mass, 3);
         Assert.InRange(nebula.GetComponent<SpringyScale>().targetScale, 1.55f, 1.65f);
         Assert.InRange(Across(nebula.transform.position, system.transform.position), 30, 45);
+
+        // A second load of the scene starts its black holes over.
+        system = Scene.Load(spawn: true);
+        Scene.Body(system.nebulaPrefab, system.transform.position, 0.7f, 20);
+        Scene.Run(0.1f);
+        Assert.Equal(2, Game.Count<Singularity>());
     }
 
     [Fact]
