@@ -1,8 +1,5 @@
 using System;
-using Text = TMPro.TextMeshPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 /// <summary>
 /// Lets overlapping bodies merge: the larger one swallows the smaller once they are close enough,

@@ -1,7 +1,4 @@
-using Text = TMPro.TextMeshPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 /// <summary>
 /// Keeps StarSystem.totalComets equal to the number of live comets.

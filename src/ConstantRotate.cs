@@ -1,7 +1,4 @@
-using Text = TMPro.TextMeshPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 /// <summary>
 /// Spins about the local Z axis at speed degrees per second.

@@ -1,7 +1,4 @@
-using Text = TMPro.TextMeshPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 /// <summary>
 /// Adds no behaviour beyond Star.

@@ -1,9 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using Text = TMPro.TextMeshPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 /// <summary>
 /// Grows on its own over time, then becomes a full star with 10 times its mass.

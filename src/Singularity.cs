@@ -1,7 +1,4 @@
-using Text = TMPro.TextMeshPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 /// <summary>
 /// Drains mass and size from nearby bodies, never taking them below 0.01.

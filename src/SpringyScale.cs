@@ -1,7 +1,4 @@
-using Text = TMPro.TextMeshPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 /// <summary>
 /// Springs the uniform scale toward targetScale. Damping is applied per frame, so how fast it

@@ -1,12 +1,8 @@
-// Stand-in for TextMeshPro (TMPro): text components that only hold their text.
+// Stand-in for TextMeshPro (TMPro): a UI text component that only holds its text.
 namespace TMPro
 {
-    public class TMP_Text : UnityEngine.Behaviour
+    public class TextMeshProUGUI : UnityEngine.Behaviour
     {
         public string text;
     }
-
-    public class TextMeshPro : TMP_Text { }
-
-    public class TextMeshProUGUI : TMP_Text { }
 }

@@ -167,7 +167,3 @@ namespace UnityEngine
         internal float wake;
     }
 }
-
-namespace UnityEngine.UI { }
-
-namespace UnityEngine.SceneManagement { }
