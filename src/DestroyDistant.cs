@@ -9,18 +9,18 @@ using UnityEngine;
 public class DestroyDistant : MonoBehaviour
 {
 	public float maxDist = 10;
-    protected Coroutine calculateSamplesRoutine;
+    protected Coroutine checkDistanceRoutine;
 
     // Start is called before the first frame update
     void Start()
     {
-        calculateSamplesRoutine = StartCoroutine(CheckDistance());
+        checkDistanceRoutine = StartCoroutine(CheckDistance());
     }
 
     void OnDestroy()
     {
         // Unity also stops a behaviour's coroutines when its object is destroyed.
-        StopCoroutine(calculateSamplesRoutine);
+        StopCoroutine(checkDistanceRoutine);
     }
 
     protected virtual IEnumerator CheckDistance()

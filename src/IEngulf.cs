@@ -3,5 +3,5 @@
 /// </summary>
 public interface IEngulf
 {
-    void OnEngulf(Absorbable A);
+    void OnEngulf(Absorbable absorbed);
 }

@@ -44,9 +44,9 @@ public class Nebula : MonoBehaviour, IEngulf, IEngulfed
         UpdateFuel();
     }
     
-    public void OnEngulf(Absorbable A)
+    public void OnEngulf(Absorbable absorbed)
     {
-        Nebula neb = A.GetComponent<Nebula>();
+        Nebula neb = absorbed.GetComponent<Nebula>();
         if(neb != null)
         {
             // The new fuel is the mass-weighted mean. OnEngulf runs before the masses are

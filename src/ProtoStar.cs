@@ -91,19 +91,19 @@ public class ProtoStar : Star
         yield return new WaitForSeconds(0.5f);
 
         //Instantiate
-        GameObject proto = Instantiate(StarSystem.instance.starPrefab, transform.position, Quaternion.identity);
+        GameObject star = Instantiate(StarSystem.instance.starPrefab, transform.position, Quaternion.identity);
 
-        proto.GetComponent<SpringyScale>().targetScale = 4;
-        proto.transform.localScale = Vector3.one * 1;
+        star.GetComponent<SpringyScale>().targetScale = 4;
+        star.transform.localScale = Vector3.one * 1;
 
-        Rigidbody body = proto.GetComponent<Rigidbody>();
+        Rigidbody body = star.GetComponent<Rigidbody>();
 
         Score.score += Mathf.CeilToInt(40000 * rb.mass);
 
         body.drag = 20;
 
-        proto.GetComponent<OrbitalBody>().setMass(rb.mass * 10);
-        proto.GetComponent<Star>().fuel = fuel;
+        star.GetComponent<OrbitalBody>().setMass(rb.mass * 10);
+        star.GetComponent<Star>().fuel = fuel;
 
         Destroy(gameObject);
     }

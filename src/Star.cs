@@ -23,9 +23,9 @@ public class Star : MonoBehaviour, IEngulf
     /// The new fuel is the mass-weighted mean, taken before the masses are combined. It is skipped
     /// until Start has run.
     /// </summary>
-    public void OnEngulf(Absorbable A)
+    public void OnEngulf(Absorbable absorbed)
     {
-    	Nebula neb = A.GetComponent<Nebula>();
+    	Nebula neb = absorbed.GetComponent<Nebula>();
     	if(neb != null && starrb != null)
     	fuel = (fuel * starrb.mass + neb.fuel * neb.rb.mass) / (starrb.mass + neb.rb.mass);
     }

@@ -30,7 +30,7 @@ public class StarSystem : MonoBehaviour
 	public GameObject SteamVR;
 	public static bool isVr = false;
 
-	private const float lerpRate = 10f;
+	private const float baseSystemSize = 10f;
 
 	void Start()
 	{
@@ -61,15 +61,15 @@ public class StarSystem : MonoBehaviour
 			Vector3 position = transform.position + Quaternion.Euler(0f, Random.Range(0, 360), 0f) * Vector3.forward * (Random.Range(0.5f, 0.75f) * systemSize) + Vector3.up * Random.Range(-1f, 1f);
 			// This stays zero until systemSize passes 10. At 30 it gives (30-10)/5 = 4, so the
 			// clearance radius is 12.5, the mass rises by 1 and the scale by 0.6.
-			float lerp = Mathf.Max(0f, (systemSize - lerpRate) / 5f);
-			if (!Physics.CheckSphere(position, 2.5f * (1f + lerp), noBlackHoles))
+			float growth = Mathf.Max(0f, (systemSize - baseSystemSize) / 5f);
+			if (!Physics.CheckSphere(position, 2.5f * (1f + growth), noBlackHoles))
 			{
 				GameObject newNebula = (GameObject)Instantiate(nebulaPrefab, position, Quaternion.identity);
 				newNebula.transform.localScale = Vector3.zero;
 				newNebula.GetComponent<Nebula>().fuel = Random.Range(0f, 1f);
 				newNebula.GetComponent<Nebula>().UpdateFuel();
-				newNebula.GetComponent<Rigidbody>().mass += lerp * .25f;
-				newNebula.GetComponent<SpringyScale>().targetScale = Random.Range(0.05f, 0.15f) + lerp * .15f;
+				newNebula.GetComponent<Rigidbody>().mass += growth * .25f;
+				newNebula.GetComponent<SpringyScale>().targetScale = Random.Range(0.05f, 0.15f) + growth * .15f;
 				newNebula.GetComponent<OrbitalBody>().randomOffset = 0.01f;
 			}
 			
@@ -80,7 +80,7 @@ public class StarSystem : MonoBehaviour
 			// The black-hole cap steps up as the size passes 10, 30, 40 and 60. The else-if chain
 			// allows one step per frame, and every step but the third grows the root and lowers
 			// the centre by a unit.
-			if (maxBlackHoles < 1 && systemSize > lerpRate)
+			if (maxBlackHoles < 1 && systemSize > baseSystemSize)
 			{
 				instance.transform.root.GetComponent<SpringyScale>().targetScale++;
 				instance.transform.position += Vector3.down;
@@ -126,9 +126,9 @@ public class StarSystem : MonoBehaviour
 		if (totalBlackHoles < maxBlackHoles && GravityWell.heaviest != null)
 		{
 			Vector3 position = GravityWell.heaviest.transform.position + Quaternion.Euler(0f, Random.Range(0, 360), 0f) * Vector3.forward * (Random.Range(0.5f, 0.75f) * systemSize) + Vector3.up * Random.Range(-1f, 1f);
-			GameObject newNebula = (GameObject)Instantiate(blackholePrefab, position, Quaternion.identity);
-			newNebula.transform.localScale = Vector3.zero;
-			newNebula.GetComponent<SpringyScale>().targetScale = .04f;
+			GameObject newBlackHole = (GameObject)Instantiate(blackholePrefab, position, Quaternion.identity);
+			newBlackHole.transform.localScale = Vector3.zero;
+			newBlackHole.GetComponent<SpringyScale>().targetScale = .04f;
 			totalBlackHoles++;
 		}
 	}
