@@ -91,8 +91,7 @@ public class Absorbable : MonoBehaviour
 
 
             // Keeps momentum: the total of mass times velocity, divided by the new mass.
-            var newVel = ((rb.velocity * rb.mass) + (neb.rb.velocity * neb.rb.mass * massMultiplier)) / newMass;
-            rb.velocity = newVel;
+            rb.velocity = ((rb.velocity * rb.mass) + (neb.rb.velocity * neb.rb.mass * massMultiplier)) / newMass;
 
             GetComponent<OrbitalBody>().setMass(newMass);
 

@@ -94,13 +94,11 @@ public class ProtoStar : Star
         GameObject star = Instantiate(StarSystem.instance.starPrefab, transform.position, Quaternion.identity);
 
         star.GetComponent<SpringyScale>().targetScale = 4;
-        star.transform.localScale = Vector3.one * 1;
-
-        Rigidbody body = star.GetComponent<Rigidbody>();
+        star.transform.localScale = Vector3.one;
 
         Score.score += Mathf.CeilToInt(40000 * rb.mass);
 
-        body.drag = 20;
+        star.GetComponent<Rigidbody>().drag = 20;
 
         star.GetComponent<OrbitalBody>().setMass(rb.mass * 10);
         star.GetComponent<Star>().fuel = fuel;

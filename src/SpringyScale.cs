@@ -19,8 +19,6 @@ public class SpringyScale : MonoBehaviour
         scaleVel += force * scaleSpring * Time.deltaTime;
 
         scaleVel -= scaleVel * scaleDamp;
-        float sv = transform.localScale.x + scaleVel;
-
-        transform.localScale = Vector3.one * sv;
+        transform.localScale = Vector3.one * (transform.localScale.x + scaleVel);
     }
 }

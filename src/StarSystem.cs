@@ -64,7 +64,7 @@ public class StarSystem : MonoBehaviour
 			float growth = Mathf.Max(0f, (systemSize - baseSystemSize) / 5f);
 			if (!Physics.CheckSphere(position, 2.5f * (1f + growth), noBlackHoles))
 			{
-				GameObject newNebula = (GameObject)Instantiate(nebulaPrefab, position, Quaternion.identity);
+				GameObject newNebula = Instantiate(nebulaPrefab, position, Quaternion.identity);
 				newNebula.transform.localScale = Vector3.zero;
 				newNebula.GetComponent<Nebula>().fuel = Random.Range(0f, 1f);
 				newNebula.GetComponent<Nebula>().UpdateFuel();
@@ -75,7 +75,7 @@ public class StarSystem : MonoBehaviour
 			
 			// Keeps systemSize between 40 times the heaviest well's mass and 60. This runs only
 			// while nebulae are below their cap.
-			systemSize = Mathf.Clamp(systemSize, GravityWell.maxMass * 20f * 2f, 60f);
+			systemSize = Mathf.Clamp(systemSize, GravityWell.maxMass * GravityWell.soiFactor * 2f, 60f);
 			
 			// The black-hole cap steps up as the size passes 10, 30, 40 and 60. The else-if chain
 			// allows one step per frame, and every step but the third grows the root and lowers
@@ -113,7 +113,7 @@ public class StarSystem : MonoBehaviour
 				// Faces outward, then turns 90° about y to point along the orbit, with a tilt of
 				// up to 5°.
 				Quaternion rotation = Quaternion.LookRotation((position - transform.position).normalized, transform.up) * Quaternion.Euler(0f, 90f, 0f) * Quaternion.Euler(Random.Range(-5, 5), 0f, 0f);
-				GameObject newComet = (GameObject)Instantiate(cometPrefab, position, rotation);
+				GameObject newComet = Instantiate(cometPrefab, position, rotation);
 				newComet.transform.localScale = Vector3.zero;
 				newComet.GetComponent<SpringyScale>().targetScale = 0.1f;
 				newComet.GetComponent<OrbitalBody>().randomOffset = 1f;
@@ -126,7 +126,7 @@ public class StarSystem : MonoBehaviour
 		if (totalBlackHoles < maxBlackHoles && GravityWell.heaviest != null)
 		{
 			Vector3 position = GravityWell.heaviest.transform.position + Quaternion.Euler(0f, Random.Range(0, 360), 0f) * Vector3.forward * (Random.Range(0.5f, 0.75f) * systemSize) + Vector3.up * Random.Range(-1f, 1f);
-			GameObject newBlackHole = (GameObject)Instantiate(blackholePrefab, position, Quaternion.identity);
+			GameObject newBlackHole = Instantiate(blackholePrefab, position, Quaternion.identity);
 			newBlackHole.transform.localScale = Vector3.zero;
 			newBlackHole.GetComponent<SpringyScale>().targetScale = .04f;
 			totalBlackHoles++;
